@@ -207,9 +207,12 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
                         this.LogHelper?.LogDebug("BIOS Attributes - InitializePlugin called!");
                         this.Initialize();
 
-                        // Set even when Initialize returned early, so IsReady can report true
-                        // while the command is still null.
-                        this.SetManagerState(Common.Enums.ManagerState.Active);
+                        // Set only once the command is built, so IsReady stays false when
+                        // Initialize returned early.
+                        if (this.TorritixCommand != null)
+                        {
+                            this.SetManagerState(Common.Enums.ManagerState.Active);
+                        }
                     });
             }
         }

@@ -54,7 +54,7 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         {
             try
             {
-                Code = (int)serializationInfo.GetValue(nameof(Code), typeof(int));
+                Code = (int?)serializationInfo.GetValue(nameof(Code), typeof(int?));
             }
             catch (Exception e)
             {

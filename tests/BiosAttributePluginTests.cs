@@ -59,7 +59,7 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes.Tests
             Environment.SetEnvironmentVariable("TORRITIX_BIOS_FILE", null);
             var plugin = Start();
 
-            Assert.True(plugin.IsReady());
+            Assert.False(plugin.IsReady());
             Assert.Empty(plugin.GetSupportedTokens());
         }
 
