@@ -46,13 +46,13 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         /// <summary>
         /// Gets the BIOS token id handle.
         /// </summary>
-        public ushort Token => ((IInternalAttributeTokenHandle) this).TokenHandle.Token;
+        public ushort Token => this.InternalTokenHandle.Token;
 
         /// <summary>
         /// Gets the type of the attribute.
         /// </summary>
         public AttributeTokenType AttributeType =>
-            ((IInternalAttributeTokenHandle) this).TokenHandle.IsBoolean
+            this.InternalTokenHandle.IsBoolean
                 ? AttributeTokenType.Boolean
                 : AttributeTokenType.Variable;
     }
