@@ -28,8 +28,8 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         /// </summary>
         /// <param name="token">the bios token ID.</param>
         /// <returns>A BIOS Attribute value object.</returns>
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(HasDefaultExceptionHandler = false)]
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(ThrownException = (typeof(BiosGetAttributeValueException)), UnitTestGeneratedException = (typeof(TorritixCommandException)))]
+        [ExceptionHandling(HasDefaultExceptionHandler = false)]
+        [ExceptionHandling(ThrownException = typeof(BiosGetAttributeValueException), UnitTestGeneratedException = typeof(TorritixCommandException))]
         public IBiosAttributeValue GetValue(ushort token)
         {
             try
@@ -59,8 +59,8 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         /// </summary>
         /// <param name="customToken">the custom bios token.</param>
         /// <returns>A BIOS Attribute value object.</returns>
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(HasDefaultExceptionHandler = false)]
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(ThrownException = (typeof(BiosGetAttributeValueException)), UnitTestGeneratedException = (typeof(TorritixCommandException)))]
+        [ExceptionHandling(HasDefaultExceptionHandler = false)]
+        [ExceptionHandling(ThrownException = typeof(BiosGetAttributeValueException), UnitTestGeneratedException = typeof(TorritixCommandException))]
         public IBiosAttributeValue GetValue(CustomToken customToken)
         {
             try
@@ -118,9 +118,9 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         /// </summary>
         /// <param name="token">the bios token handle.</param>
         /// <returns>A BIOS Attribute value object.</returns>
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(HasDefaultExceptionHandler = false)]
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(ThrownException = (typeof(BiosGetAttributeValueException)), UnitTestGeneratedException = (typeof(TorritixCommandException)))]
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(ThrownException = (typeof(ArgumentNullException)), UnitTestGeneratedException = (typeof(ArgumentNullException)))]
+        [ExceptionHandling(HasDefaultExceptionHandler = false)]
+        [ExceptionHandling(ThrownException = typeof(BiosGetAttributeValueException), UnitTestGeneratedException = typeof(TorritixCommandException))]
+        [ExceptionHandling(ThrownException = typeof(ArgumentNullException), UnitTestGeneratedException = typeof(ArgumentNullException))]
         public IBiosAttributeValue GetValue(IAttributeTokenHandle token)
         {
             try
@@ -192,8 +192,8 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         /// </summary>
         /// <param name="attributeName">the attribute name.</param>
         /// <returns>The attribute type.</returns>
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(HasDefaultExceptionHandler = false)]
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(ThrownException = (typeof(BiosGetAttributeValueException)), UnitTestGeneratedException = (typeof(TorritixCommandException)))]
+        [ExceptionHandling(HasDefaultExceptionHandler = false)]
+        [ExceptionHandling(ThrownException = typeof(BiosGetAttributeValueException), UnitTestGeneratedException = typeof(TorritixCommandException))]
         public PldmAttributeType GetPldmAttributeType(string attributeName)
         {
             try
@@ -221,8 +221,8 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
         /// <param name="wmiEnumerator">the WMI enumerator.</param>
         /// <param name="attributeName">the attribute name.</param>
         /// <returns>the PLDM consolidated value.</returns>
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(HasDefaultExceptionHandler = false)]
-        [Torritix.TrustedDevice.Common.DataObjects.ExceptionHandling(ThrownException = (typeof(BiosGetAttributeValueException)), UnitTestGeneratedException = (typeof(TorritixCommandException)))]
+        [ExceptionHandling(HasDefaultExceptionHandler = false)]
+        [ExceptionHandling(ThrownException = typeof(BiosGetAttributeValueException), UnitTestGeneratedException = typeof(TorritixCommandException))]
         public Torritix.TrustedDevice.SMBiosTableLib.Interfaces.IPldmConsolidatedValue GetPldmAttributeValue(
             IWmiHelperWrapper wmiHelper,
             IEnumerator<System.Management.ManagementBaseObject> wmiEnumerator,
