@@ -205,7 +205,7 @@ namespace Torritix.TrustedDevice.Agent.Plugin.BiosAttributes
             catch (KeyNotFoundException ex)
             {
                 this.RaiseException(string.Empty);
-                throw new BiosGetAttributeValueException(string.Concat("No attribute with name '", attributeName, "'"), ex);
+                throw new BiosGetAttributeValueException("No attribute with name '" + attributeName + "'", ex);
             }
             catch (TorritixCommandException ex)
             {
